@@ -138,8 +138,7 @@ public class FakeUFOSim : MonoBehaviour {
 	void OnCollisionStay(Collision coll) {
 		if(!GameManager.inGameplay) return;
 		
-		Vector3 relativeVelocity = coll.relativeVelocity;
-		print(relativeVelocity.magnitude);
+		print(coll.relativeVelocity.magnitude);
 		if(coll.relativeVelocity.magnitude > 2f) {
 		}
 	}

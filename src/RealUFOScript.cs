@@ -50,8 +50,7 @@ public class RealUFOScript : MonoBehaviour {
 		RaycastHit rayHit;
 		// Vertical ray ignores tilt and reaches 1000 units; only the first hit burns each physics
 		// step.
-		bool res = Physics.Raycast(transform.position, Vector3.down, out rayHit, 1000, FakeUFOSim.LAYER_BURNABLE);
-		if(res) {
+		if(Physics.Raycast(transform.position, Vector3.down, out rayHit, 1000, FakeUFOSim.LAYER_BURNABLE)) {
 			var burn = rayHit.collider.GetComponent<Burnable>();
 			if(burn!=null)
 				burn.Burn(false);
